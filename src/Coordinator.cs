@@ -1,0 +1,7 @@
+namespace ARSS
+{
+    public class Coordinator
+    {
+        public delegate void CameraUpdateHandler(byte[] buffer);
+    }
+}
