@@ -90,7 +90,7 @@ namespace ARSS.Components
             {
                 // Each source row is copied into the opposite row of vidBuffer, which flips the
                 // image vertically. The first source row lands in the last buffer row.
-                Marshal.Copy((IntPtr)((int)buffer + bufferOffset), vidBuffer, videoOffset, videoLineLength);
+                Marshal.Copy(buffer + bufferOffset, vidBuffer, videoOffset, videoLineLength);
                 videoOffset -= videoLineLength;
                 bufferOffset += videoLineLength;
             }
