@@ -42,7 +42,7 @@ namespace NyARToolkitCSUtils.Capture
 
         public void StartCapture()
         {
-            timer = new Timer(OnTimer, null, TimeSpan.Zero, TimeSpan.FromSeconds(1.0 / frameRate));
+            lock (sync) timer = new Timer(OnTimer, null, TimeSpan.Zero, TimeSpan.FromSeconds(1.0 / frameRate));
         }
 
         public void StopCapture()
