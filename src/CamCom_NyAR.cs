@@ -52,7 +52,7 @@ namespace ARSS.Components
             camVideoInfo.Height = currentDevice.video_height;
             // Bytes per row with no padding, e.g. 640 * 32 / 8 = 2560.
             camVideoInfo.Stride = camVideoInfo.Width * camVideoInfo.Bits / 8;
-            camVideoInfo.VideoPixelFormat = PixelFormat.Format32bppRgb;
+            camVideoInfo.VideoPixelFormat = camVideoInfo.Bits == 24 ? PixelFormat.Format24bppRgb : PixelFormat.Format32bppRgb;
 
             // Allocated once per Init and reused for every frame, so subscribers get the same
             // array each time it is overwritten.
@@ -80,9 +80,8 @@ namespace ARSS.Components
 
         public void OnBuffer(CaptureDevice sender, double sampleTime, IntPtr buffer, int bufferLen)
         {
-            int videoLineLength = camVideoInfo.Width * 4;
-            // Starts at the last row, e.g. 640x480 gives 2560 * 479 = 1226240. The row length
-            // assumes 4 bytes per pixel, whatever Bits reports.
+            int videoLineLength = camVideoInfo.Stride;
+            // Starts at the last row, e.g. 640x480 at 32 bits gives 2560 * 479 = 1226240.
             int videoOffset = videoLineLength * (camVideoInfo.Height - 1);
             int bufferOffset = 0;
 
@@ -95,7 +94,7 @@ namespace ARSS.Components
                 bufferOffset += videoLineLength;
             }
 
-            if (CameraUpdateEvent_ != null) CameraUpdateEvent_(vidBuffer);
+            CameraUpdateEvent_?.Invoke(vidBuffer);
         }
     }
 }

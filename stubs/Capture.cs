@@ -1,4 +1,4 @@
-// Stand-in for the DirectShow capture library: two fake cameras whose timer makes 32-bit frames,
+// Stand-in for the DirectShow capture library: two fake cameras whose timer makes 32- and 24-bit frames,
 // stored bottom row first, where every byte of image row y in frame n is (byte)(y + n).
 using System;
 using System.Runtime.InteropServices;
@@ -13,7 +13,7 @@ namespace NyARToolkitCSUtils.Capture
 
     public class CaptureDeviceList
     {
-        CaptureDevice[] devices = { new CaptureDevice("Stand-in camera 0"), new CaptureDevice("Stand-in camera 1") };
+        CaptureDevice[] devices = { new CaptureDevice("Stand-in camera 0", 32), new CaptureDevice("Stand-in camera 1", 24) };
 
         public int count { get { return devices.Length; } }
         public CaptureDevice this[int index] { get { return devices[index]; } }
@@ -25,16 +25,16 @@ namespace NyARToolkitCSUtils.Capture
         public int video_bit_count, video_width, video_height;
         CaptureListener listener;
         Timer timer;
-        int frameRate, frame;
+        int bits, frameRate, frame;
         readonly object sync = new object();
 
-        public CaptureDevice(string name) { this.name = name; }
+        public CaptureDevice(string name, int bits) { this.name = name; this.bits = bits; }
 
         public void SetCaptureListener(CaptureListener listener) { this.listener = listener; }
 
         public void PrepareCapture(int width, int height, int frameRate)
         {
-            video_bit_count = 32;
+            video_bit_count = bits;
             video_width = width;
             video_height = height;
             this.frameRate = frameRate;
@@ -55,7 +55,7 @@ namespace NyARToolkitCSUtils.Capture
             lock (sync)
             {
                 if (timer == null) return;
-                int row = video_width * 4, len = row * video_height;
+                int row = video_width * bits / 8, len = row * video_height;
                 byte[] line = new byte[row];
                 IntPtr buffer = Marshal.AllocHGlobal(len);
                 try

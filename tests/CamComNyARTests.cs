@@ -24,7 +24,7 @@ public class CamComNyARTests
         cam.StartCapture();
         Assert.True(got.Wait(5000));
         cam.StopCapture();
-        Assert.Equal(3 * 2 * 4, frame.Length);
+        Assert.Equal(3 * 2 * 3, frame.Length);
         Assert.Equal(frame[0] + 2, frame[frame.Length - 1]);
     }
 
@@ -53,16 +53,16 @@ public class CamComNyARTests
     public void OnBufferFlipsRowsIntoOneBuffer()
     {
         CamCom_NyAR cam = new CamCom_NyAR();
-        cam.SetSelectedIndex(0);
+        cam.SetSelectedIndex(1);
         cam.Init(1, 3, 1);
-        byte[] src = { 0, 0, 0, 0, 1, 1, 1, 1, 2, 2, 2, 2 };
+        byte[] src = { 0, 0, 0, 1, 1, 1, 2, 2, 2 };
         IntPtr p = Marshal.AllocHGlobal(src.Length);
         Marshal.Copy(src, 0, p, src.Length);
         byte[] first = null, last = null;
         ARSS.Coordinator.CameraUpdateHandler h = b => { first ??= b; last = b; };
         cam.CameraUpdateEvent += h;
         cam.OnBuffer(null, 0, p, src.Length);
-        Assert.Equal(new byte[] { 2, 2, 2, 2, 1, 1, 1, 1, 0, 0, 0, 0 }, first);
+        Assert.Equal(new byte[] { 2, 2, 2, 1, 1, 1, 0, 0, 0 }, first);
         cam.OnBuffer(null, 0, p, src.Length);
         Assert.Same(first, last);
         cam.CameraUpdateEvent -= h;
