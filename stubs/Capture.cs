@@ -25,16 +25,15 @@ namespace NyARToolkitCSUtils.Capture
         public int video_bit_count, video_width, video_height;
         CaptureListener listener;
         Timer timer;
-        int bits, frameRate, frame;
+        int frameRate, frame;
         readonly object sync = new object();
 
-        public CaptureDevice(string name, int bits) { this.name = name; this.bits = bits; }
+        public CaptureDevice(string name, int bits) { this.name = name; video_bit_count = bits; }
 
         public void SetCaptureListener(CaptureListener listener) { this.listener = listener; }
 
         public void PrepareCapture(int width, int height, int frameRate)
         {
-            video_bit_count = bits;
             video_width = width;
             video_height = height;
             this.frameRate = frameRate;
@@ -55,7 +54,7 @@ namespace NyARToolkitCSUtils.Capture
             lock (sync)
             {
                 if (timer == null) return;
-                int row = video_width * bits / 8, len = row * video_height;
+                int row = video_width * video_bit_count / 8, len = row * video_height;
                 byte[] line = new byte[row];
                 IntPtr buffer = Marshal.AllocHGlobal(len);
                 try
